@@ -77,6 +77,7 @@ public class LogController {
     private LogController() {
         createLogDirectory();
         ManageCorruptedLogs();
+        Application.quitting += OnDestroy;
     }
     private StreamWriter writer;
     private static LogController instance;

@@ -10,25 +10,7 @@ public class MenuController : MonoBehaviour
     void Start()
     {
         app = ApplicationController.GetInstance();
-        uint nPlayers = app.GetTotalPlayers();
-        uint nSigns = app.GetDfferentSession();
-        playerID.ClearOptions();
-        List<string> l1 = new List<string>();
-        // Index 0 is a prompt, so dropdown value N means player N and 0 means nothing chosen yet.
-        l1.Add("Selectionnez votre ID de joueur");
-        for (int i=1;i<=nPlayers;++i)
-        {
-            l1.Add("Joueur " + i.ToString());
-        }
-        playerID.AddOptions(l1);
-        sessionID.ClearOptions();
-        List<string> l2 = new List<string>();
-        l2.Add("Selectionnez votre partie");
-        for (int i = 1; i <= nSigns; ++i)
-        {
-            l2.Add("Partie " + i.ToString());
-        }
-        sessionID.AddOptions(l2);
+        Populate(app.GetTotalPlayers(), app.GetDfferentSession());
         warningMessage.text = "";
     }
 
@@ -66,6 +48,22 @@ public class MenuController : MonoBehaviour
 
     public void Populate(uint totalPlayers, uint differentSessions)
     {
-        
+        playerID.ClearOptions();
+        List<string> l1 = new List<string>();
+        // Index 0 is a prompt, so dropdown value N means player N and 0 means nothing chosen yet.
+        l1.Add("Selectionnez votre ID de joueur");
+        for (int i=1;i<=totalPlayers;++i)
+        {
+            l1.Add("Joueur " + i.ToString());
+        }
+        playerID.AddOptions(l1);
+        sessionID.ClearOptions();
+        List<string> l2 = new List<string>();
+        l2.Add("Selectionnez votre partie");
+        for (int i = 1; i <= differentSessions; ++i)
+        {
+            l2.Add("Partie " + i.ToString());
+        }
+        sessionID.AddOptions(l2);
     }
 }

@@ -134,6 +134,8 @@ namespace UnityEngine
         }
         public static int targetFrameRate;
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static event Action quitting;
+        public static void Quit() { quitting?.Invoke(); }
     }
 
     public static class Time

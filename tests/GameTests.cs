@@ -148,4 +148,39 @@ public class GameTests
         var ticks = sounds.Select(e => e.GetProperty("currentTick").GetInt32()).ToList();
         Assert.Equal(new[] { 30, 30, 60, 30, 30, 60, 30, 30, 60, 180 }, ticks.Zip(ticks.Skip(1), (a, b) => b - a));
     }
+
+    [Fact]
+    public void MenuChecksTheChoiceThenOpensTheSessionLogAndTheGame()
+    {
+        string folder = Host.NewLogFolder();
+        SceneManager.LoadScene("Menu");
+        MenuController menu = new GameObject("MenuController").AddComponent<MenuController>();
+        menu.playerID = new GameObject("PlayerID").AddComponent<Dropdown>();
+        menu.sessionID = new GameObject("SessionID").AddComponent<Dropdown>();
+        menu.warningMessage = new GameObject("WarningMessage").AddComponent<Text>();
+        Engine.RunFrames();
+
+        Assert.Equal(Enumerable.Range(1, 20).Select(i => "Joueur " + i).Prepend("Selectionnez votre ID de joueur"), menu.playerID.options.Select(o => o.text));
+        Assert.Equal(Enumerable.Range(1, 12).Select(i => "Partie " + i).Prepend("Selectionnez votre partie"), menu.sessionID.options.Select(o => o.text));
+        menu.CheckInfos();
+        Assert.StartsWith("Veuillez indiquer votre ID de joueur", menu.warningMessage.text);
+        Assert.Empty(Directory.GetFiles(folder));
+
+        menu.playerID.value = 3;
+        menu.sessionID.value = 2;
+        Engine.RunFrames();
+        Assert.StartsWith("Vous allez jouer une partie sur PC", menu.warningMessage.text);
+        menu.sessionID.value = 9;
+        Engine.RunFrames();
+        Assert.StartsWith("Vous allez jouer une partie en VR", menu.warningMessage.text);
+        menu.CheckInfos();
+        Assert.Equal("Game", SceneManager.GetActiveScene().name);
+        string log = Assert.Single(Directory.GetFiles(folder, "*.json"));
+        Assert.EndsWith("__p003_s09_VR_TETRIS_ORANGE.json", log);
+        Assert.True(File.Exists(Path.ChangeExtension(log, ".lock")));
+
+        Application.Quit();
+        Assert.Equal("ENDGAME", Host.Event(Host.ReadLog(log).Last()));
+        Assert.False(File.Exists(Path.ChangeExtension(log, ".lock")));
+    }
 }
