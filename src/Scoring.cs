@@ -5,6 +5,7 @@ public class Scoring : MonoBehaviour
 {
     private Text linesValue, levelValue;
     private uint lines, level;
+    private bool justLevelUp;
 
     private static Scoring instance;
     private Scoring() { }
@@ -25,17 +26,17 @@ public class Scoring : MonoBehaviour
     public void AddLines(uint num) {
         lines += num;
         linesValue.text = lines.ToString();
+        uint previous = level;
         // Integer division: with 10 lines per level, 23 lines gives level 2. A value of 0 lines
         // per level throws.
         level = lines / StageSettingsController.GetInstance().GetLinesPerLevel();
+        justLevelUp = level > previous;
         levelValue.text = level.ToString();
     }
 
     public bool IsJustLevelUp()
     {
-        // This checks only the current total: 0 counts as true, and going from 9 to 11 lines at 10
-        // per level gives false.
-        return (lines % StageSettingsController.GetInstance().GetLinesPerLevel()) == 0;
+        return justLevelUp;
     }
 
     public uint GetLines() { return lines; }
@@ -47,5 +48,6 @@ public class Scoring : MonoBehaviour
         linesValue.text = lines.ToString();
         level = 0;
         levelValue.text = level.ToString();
+        justLevelUp = false;
     }
 }

@@ -104,6 +104,15 @@ public class GameTests
         Assert.Equal(("23", "2"), (lines.text, level.text));
         scoring.Reset();
         Assert.Equal(("0", "0"), (lines.text, level.text));
+
+        scoring.AddLines(9);
+        scoring.AddLines(2);
+        Assert.Equal(1u, scoring.GetLevel());
+        Assert.True(scoring.IsJustLevelUp());
+        scoring.AddLines(0);
+        Assert.False(scoring.IsJustLevelUp());
+        scoring.Reset();
+        Assert.False(scoring.IsJustLevelUp());
     }
 
     static Text Tagged(string tag)
