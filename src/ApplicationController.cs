@@ -46,7 +46,7 @@ public class ApplicationController
         return sessions.totalPlayers;
     }
 
-    public uint GetDfferentSession() {
+    public uint GetDifferentSessions() {
         return (uint) sessions.sessions.Count;
     }
 

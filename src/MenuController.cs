@@ -10,7 +10,7 @@ public class MenuController : MonoBehaviour
     void Start()
     {
         app = ApplicationController.GetInstance();
-        Populate(app.GetTotalPlayers(), app.GetDfferentSession());
+        Populate(app.GetTotalPlayers(), app.GetDifferentSessions());
         warningMessage.text = "";
     }
 
