@@ -12,14 +12,13 @@ public class MovementScaler : MonoBehaviour
     private void Update()
     {
         
-        Quaternion tempQuat = Quaternion.identity;
-        Vector3 tempVec = Vector3.zero;
+        Vector3 eyePosition = Vector3.zero;
         var device = InputDevices.GetDeviceAtXRNode(XRNode.CenterEye);
 
         if (device.isValid)
         {
-            if (device.TryGetFeatureValue(CommonUsages.centerEyePosition, out tempVec))
-                this.transform.position += ((tempVec + this.origin) - this.transform.position/10)*10;
+            if (device.TryGetFeatureValue(CommonUsages.centerEyePosition, out eyePosition))
+                this.transform.position += ((eyePosition + this.origin) - this.transform.position/10)*10;
         }
         
     }

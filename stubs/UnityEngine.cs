@@ -104,12 +104,6 @@ namespace UnityEngine
         public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
     }
 
-    public struct Quaternion
-    {
-        public float x, y, z, w;
-        public static Quaternion identity { get { return new Quaternion { w = 1 }; } }
-    }
-
     public struct Color
     {
         public float r, g, b, a;
