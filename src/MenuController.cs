@@ -49,21 +49,21 @@ public class MenuController : MonoBehaviour
     public void Populate(uint totalPlayers, uint differentSessions)
     {
         playerID.ClearOptions();
-        List<string> l1 = new List<string>();
+        List<string> playerOptions = new List<string>();
         // Index 0 is a prompt, so dropdown value N means player N and 0 means nothing chosen yet.
-        l1.Add("Selectionnez votre ID de joueur");
+        playerOptions.Add("Selectionnez votre ID de joueur");
         for (int i=1;i<=totalPlayers;++i)
         {
-            l1.Add("Joueur " + i.ToString());
+            playerOptions.Add("Joueur " + i.ToString());
         }
-        playerID.AddOptions(l1);
+        playerID.AddOptions(playerOptions);
         sessionID.ClearOptions();
-        List<string> l2 = new List<string>();
-        l2.Add("Selectionnez votre partie");
+        List<string> sessionOptions = new List<string>();
+        sessionOptions.Add("Selectionnez votre partie");
         for (int i = 1; i <= differentSessions; ++i)
         {
-            l2.Add("Partie " + i.ToString());
+            sessionOptions.Add("Partie " + i.ToString());
         }
-        sessionID.AddOptions(l2);
+        sessionID.AddOptions(sessionOptions);
     }
 }
