@@ -126,7 +126,7 @@ public class LogController {
         uint session = ApplicationController.GetInstance().GetSession();
         bool vr = ApplicationController.GetInstance().IsVR();
         Data.StageId stage = ApplicationController.GetInstance().GetStage();
-        DateTime start = System.DateTime.Now;
+        DateTime start = DateTime.Now;
         return start.ToString("yyyy-MM-dd_HH") + "h" + start.ToString("mm") + "min" + start.ToString("ss") + "s" +
         "__p" + player.ToString("000") + "_s" + session.ToString("00") + (vr == true ? "_VR":"_PC")+ "_" + stage + ".json";
     }
